@@ -1,55 +1,85 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Drawing;
 
 namespace G19_RSS_Reader
 {
-    using System.Drawing;
-
+    /// <summary>
+    /// Menu listing feed groups on the LCD, with "&lt;&lt; Back" and "[All]" always first.
+    /// </summary>
     public class LCDGroupMenu : LCDBaseMenu
     {
         private const int ChoiceSpacingY = 15;
+
         private const int ChoiceOffsetTop = 68;
+
+        const int ScrollAt = 9;
+        int ScrollValueY = 0;
 
         private static Font HeaderFont = new Font("Arial", 10f, FontStyle.Bold);
         private string Header = "Select Channel to DISPLAY on G19";
 
-        public LCDGroupMenu(LCDBaseMenu _parent)
-        { 
-            Parent = _parent;
-            RefreshChoices();
-        }
-
-        /// <summary>
-        /// Index 0 is the return entry, so group i in the key order appears at choice index i + 1.
-        /// </summary>
-        private void RefreshChoices()
+        public override int SelChoiceIdx
         {
-            Choices = new List<string>();
-            Choices.Add("Return To Prev. Menu");
-
-            // The using block disposes the shared GroupMgr instance when it ends.
-            using (GroupMgr gm = GroupMgr.Instance)
+            get
             {
-                foreach (string group in gm.GroupedChannels.Keys)
+                return m_SelChoiceIdx;
+            }
+            set
+            {
+                // Selection wraps at both ends, e.g. -1 goes to the last choice.
+                if (value < 0)
                 {
-                    Choices.Add(group);
+                    m_SelChoiceIdx = Choices.Count - 1;
+                }
+                else if (value >= Choices.Count)
+                {
+                    m_SelChoiceIdx = 0;
+                }
+                else
+                {
+                    m_SelChoiceIdx = value;
+                }
+
+                // Long lists scroll so the selected row stays at the top. This uses the raw value,
+                // not the wrapped one.
+                if (Choices.Count >= ScrollAt)
+                {
+                    ScrollValueY = -value * ChoiceSpacingY;
                 }
             }
         }
 
+
+        public LCDGroupMenu(LCDBaseMenu parent)
+        {
+            this.Parent = parent;
+            Choices = new List<string>();
+            Choices.Add("<< Back");
+            Choices.Add("[All]");
+            foreach (Group g in GroupMgr.Instance.Groups)
+            {
+                // Groups with no categories are left off the menu.
+                if (g.Categories.Count > 0)
+                    Choices.Add(g.Name);
+            }
+
+        }
+
         public override void SelectCurrentChoice()
         {
-            if (SelChoiceIdx == 0) //ReturnToPrev
+            //Choices[0] is back, and we ignore it.
+            if (SelChoiceIdx != 0)
             {
-                Return();
-            }
-            else //valid index
-            {
-                // Subtracts 1 to skip the return entry; relies on the key order being the same as
-                // when the choices were built.
-                GroupMgr.Instance.ActiveGroupIdx = GroupMgr.Instance.GroupedChannels.Keys.ToList()[SelChoiceIdx - 1];
+                // Both "[All]" and group names are passed on as the active group's name.
+                GroupMgr.Instance.ActiveGroup = Choices[SelChoiceIdx];
+                frmMain.timCycleItems.Reset();
                 LCDMenuMgr.MenuIsActive = false;
             }
+
+            // Returns to the parent menu whether or not a choice was made.
+            LCDMenuMgr.ActiveMenu = this.Parent;
         }
 
         public override void Render(ref Graphics g)
@@ -63,23 +93,24 @@ namespace G19_RSS_Reader
                          Brushes.White,
                          new Point(160 - (int)g.MeasureString(Header, LCDBaseMenu.ChoiceFont).Width / 2, ChoiceOffsetTop-ChoiceSpacingY-5));
 
-            //Draw Selector
-            SizeF SelMeasureF = g.MeasureString(Choices[SelChoiceIdx], LCDBaseMenu.ChoiceFont);
-            Point SelMeasure = new Point((int)SelMeasureF.Width, (int)SelMeasureF.Height);
+            SizeF selStrSize = g.MeasureString(Choices[SelChoiceIdx], ChoiceFont);
 
-            g.FillRectangle(SelectorBrush, new Rectangle(frmMain.ClientArea.Width / 2 - SelMeasure.X / 2, ChoiceOffsetTop + (ChoiceSpacingY * SelChoiceIdx), SelMeasure.X, SelMeasure.Y));
 
-            //Draw Text over Background
-            int yOffset = ChoiceOffsetTop;
-            foreach (string choice in Choices)
+            Point selRectSize = new Point((int)selStrSize.Width, (int)selStrSize.Height);
+
+
+            // Highlight is centred horizontally and placed on the same row offset the text loop
+            // uses, e.g. index 3 with no scroll gives y = 68 + 45 = 113.
+            g.FillRectangle(SelectorBrush, new Rectangle(frmMain.ClientArea.Width / 2 - selRectSize.X / 2, ScrollValueY + ChoiceOffsetTop + (ChoiceSpacingY * SelChoiceIdx), selRectSize.X, selRectSize.Y));
+
+            int n = ChoiceOffsetTop + ScrollValueY;
+            SizeF strSize;
+            foreach (String str in Choices)
             {
-                SizeF ChoiceSizeF = g.MeasureString(choice, LCDBaseMenu.ChoiceFont);
-                g.DrawString(choice,
-                            ChoiceFont,
-                            Brushes.White,
-                            new Point(frmMain.ClientArea.Width / 2 - (int)ChoiceSizeF.Width / 2, yOffset));
+                strSize = g.MeasureString(str, ChoiceFont);
+                g.DrawString(str, ChoiceFont, Brushes.White, new PointF((int)(frmMain.ClientArea.Width / 2 - strSize.Width / 2), n));
 
-                yOffset += ChoiceSpacingY; //offset the vertical position of the next text
+                n += ChoiceSpacingY;
             }
         }
     }

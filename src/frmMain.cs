@@ -456,7 +456,7 @@ namespace G19_RSS_Reader
                             try
                             {
                                 if (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.Always ||
-                                    (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.Default && SettingsMgr.Instance.DisplayTitleBG))
+                                    (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.GlobalDefault && SettingsMgr.Instance.DisplayTitleBG))
                                 {
                                     g.FillRectangle(new SolidBrush(Color.FromArgb(128, 0, 0, 0)), new Rectangle(0, 0, 320, frmMain.TITLE_AREA.Y));
                                 }
@@ -937,7 +937,7 @@ namespace G19_RSS_Reader
         private void timCycleBG_Tick(object sender, EventArgs e)
         {
             // Random cycling skips channels that have their own fixed background.
-            if (SettingsMgr.Instance.BGCycleType == eBGCycle.CycleRandomItems && RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage == string.Empty)
+            if (SettingsMgr.Instance.BGCycleType == eBGCycleType.Cycle && RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage == string.Empty)
             {
                 BGMgr.Instance.SetRandomBGImage();
                 Render();
