@@ -53,7 +53,7 @@ namespace G19_RSS_Reader
             Choices = new List<string>();
 
             Choices.Add("<< Back");
-            foreach (RSSChannel channel in RSSMgr.Instance.Channels)
+            foreach (RSSChannel channel in GroupMgr.Instance.GroupedChannels)
             {
                 //Cap the string length so it doesn't go into borders
                 Choices.Add(channel.EffectiveChannelName.CapLength(45));

@@ -40,7 +40,7 @@ namespace G19_RSS_Reader
                     //Use per-channel item cycling interval if one is set
                     if (value != -1 && GroupMgr.Instance.GroupedChannels[value].ChannelOptions.ItemCycleInterval != 0)
                     {
-                        frmMain.timCycleItems.Interval = GroupMgr.Instance.GroupedChannels[value].ChannelOptions.ItemCycleInterval;
+                        frmMain.timCycleItems.Interval = GroupMgr.Instance.GroupedChannels[value].ChannelOptions.ItemCycleInterval * 1000;
                     }
 
                     // A channel switch also loads a new item, so OnItemSwitch changes the

@@ -292,7 +292,7 @@ namespace G19_RSS_Reader
         public void SaveToHD()
         {
             XDocument xDoc = new XDocument();
-            xDoc.Add(new XDeclaration("1.0", "utf-8", null));
+            xDoc.Declaration = new XDeclaration("1.0", "utf-8", null);
             xDoc.Add(ToXml());
             xDoc.Save(FullPathToXMLFile);
         }

@@ -210,6 +210,7 @@ namespace G19_RSS_Reader
             this.Name = "frmMain";
             this.Text = "G19 RSS Reader";
             this.Load += new System.EventHandler(this.frmMain_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
             this.groupBox1.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -363,6 +364,7 @@ namespace G19_RSS_Reader
             StoredChannelMgr.Instance.RemoveOldMarkedItems();
 
             timCycleBG.Enabled = true;
+            timRSSDownload.Enabled = true;
             // These settings are in seconds, and the timers take milliseconds. Example: 10 becomes
             // 10000.
             timCycleBG.Interval = SettingsMgr.Instance.BGCycleInterval * 1000;

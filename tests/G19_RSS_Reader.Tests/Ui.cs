@@ -100,6 +100,9 @@ namespace G19_RSS_Reader.Tests
         public static string Feed(string name, int items)
         {
             string path = Path.Combine(Dir, "feed-" + name + ".rss");
+            // The program never closes its feed readers; their finalizers let go of the file.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             new XDocument(new XElement("rss", new XAttribute("version", "2.0"), new XElement("channel",
                 new XElement("title", name), new XElement("link", "http://localhost/" + name), new XElement("description", name),
                 Enumerable.Range(1, items).Select(i => new XElement("item",
@@ -156,8 +159,16 @@ namespace G19_RSS_Reader.Tests
                 Set(typeof(frmMain), "ItemProgressFont", new Font("Arial", 8f, FontStyle.Bold));
                 LCDMenuMgr.MenuIsActive = false;
                 LCDMenuMgr.ActiveMenu = (LCDBaseMenu)Get(typeof(LCDMenuMgr), "MainMenu");
+                LCDMenuMgr.ActiveMenu.SelChoiceIdx = 0;
             });
             Main = null;
+        }
+
+        /// <summary>Clicks Input Simulation buttons of the debug window: up, down, left, right, ok, cancel, menu.</summary>
+        public static void Press(params string[] buttons)
+        {
+            foreach (string b in buttons)
+                Call(Main, "btnSim" + char.ToUpper(b[0]) + b.Substring(1) + "_Click", Main, EventArgs.Empty);
         }
 
         /// <summary>The picture on the LCD: the debug window's background, or the device's frame.</summary>
