@@ -17,6 +17,7 @@ namespace G19_RSS_Reader.Tests
             Ui.Run(() => RSSMgr.Instance.DelayedItems.Add("http://localhost/later"));
 
             Ui.Call(main, "OnExit", main, EventArgs.Empty);
+            Ui.Revive();
 
             Assert.True(File.Exists(Path.Combine(Ui.Dir, "Settings.xml")));
             XDocument delayed = XDocument.Load(Path.Combine(Ui.Dir, "Data/DelayedItems.xml"));

@@ -1,4 +1,8 @@
+using System;
 using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 namespace G19_RSS_Reader.Tests
@@ -15,6 +19,73 @@ namespace G19_RSS_Reader.Tests
             Assert.Equal("News item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
             Assert.Equal("01 / 02", RSSMgr.Instance.ActiveChannel.ItemProgress);
             Assert.True(Ui.Ink(Ui.Frame(), new Rectangle(61, 0, 259, 36)) > 20);
+        }
+
+        [Theory]
+        [InlineData(DMcLgLCD.LGLCD_DEVICE_QVGA, 320, 240, 2)]
+        [InlineData(DMcLgLCD.LGLCD_DEVICE_BW, 160, 43, DMcLgLCD.LGLCD_BMP_FORMAT_160x43x1)]
+        public void Start_WithKeyboard_SendsFramesToTheDevice(int type, int width, int height, int format)
+        {
+            DMcLgLCD.Attach(type);
+            try
+            {
+                frmMain main = Ui.Start(("News", 2, null));
+
+                Assert.Equal(type, main.deviceType);
+                Assert.Equal(format, DMcLgLCD.LastFormat);
+                Assert.Equal(new Size(width, height), DMcLgLCD.LastFrame.Size);
+                Assert.True(Ui.Ink(DMcLgLCD.LastFrame, new Rectangle(61, 0, width - 61, Math.Min(36, height))) > 20);
+            }
+            finally
+            {
+                DMcLgLCD.Attach(-1);
+            }
+        }
+
+        [Fact]
+        public void Start_WithoutChannels_ShowsNoChannelsImage()
+        {
+            Ui.Start();
+
+            Color expected = ((Bitmap)Image.FromFile(Path.Combine(Ui.Dir, "Images/noChannels.png"))).GetPixel(160, 120);
+            Assert.Equal(-1, RSSMgr.Instance.ActiveChannelIdx);
+            Assert.Equal(expected.ToArgb(), Ui.Frame().GetPixel(160, 120).ToArgb());
+        }
+
+        [Fact]
+        public void Start_DropsReadItemsAndExpiredReadMarks_AndSortsChannelsByName()
+        {
+            Ui.Start();
+            string b = Ui.Channel("B", Ui.Feed("B", 3));
+            Ui.Channel("A", Ui.Feed("A", 1));
+            XDocument doc = XDocument.Load(b);
+            doc.Root.Element("ReadItems").Add(
+                new MarkedItem("B-1", DateTime.Now.AddDays(-1)).ToXML(),
+                new MarkedItem("B-2", DateTime.Now.AddDays(-30)).ToXML());
+            doc.Save(b);
+
+            Ui.Launch();
+
+            Assert.Equal(new[] { "A", "B" }, RSSMgr.Instance.Channels.Select(c => c.ChannelName));
+            Assert.Equal(new[] { "B item 3" }, RSSMgr.Instance.Channels[1].Items.Select(i => i.Title));
+            var kept = XDocument.Load(b).Root.Element("ReadItems").Elements("Item").Select(e => e.Attribute("guid").Value);
+            Assert.Equal(new[] { "B-1" }, kept);
+        }
+
+        [Fact]
+        public void Start_FeedMissingRequiredElement_IsLoggedAndStillShown()
+        {
+            Ui.Start();
+            string feed = Ui.Feed("Untitled", 1);
+            XDocument doc = XDocument.Load(feed);
+            doc.Root.Element("channel").Element("title").Remove();
+            doc.Save(feed);
+            Ui.Channel("Untitled", feed);
+
+            Ui.Launch();
+
+            Assert.Contains("Required title-attribute missing.", File.ReadAllText(Path.Combine(Ui.Dir, "ErrorLog.txt")));
+            Assert.Equal("Untitled item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
         }
     }
 }

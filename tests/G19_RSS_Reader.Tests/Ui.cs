@@ -15,7 +15,7 @@ using G19_RSS_Reader;
 namespace G19_RSS_Reader.Tests
 {
     /// <summary>
-    /// Runs the program's forms on one UI thread, answers its message boxes, and writes the feeds
+    /// Runs the program's forms on one UI thread, answers its message boxes and dialogs, and writes the feeds
     /// and channel files the tests read.
     /// </summary>
     public static class Ui
@@ -46,7 +46,7 @@ namespace G19_RSS_Reader.Tests
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                 {
                     Captions.Add(f.Text);
                     f.DialogResult = Answer;
@@ -131,6 +131,13 @@ namespace G19_RSS_Reader.Tests
             Close();
             foreach (string f in Directory.GetFiles(Channels)) File.Delete(f);
             foreach (var feed in feeds) Channel(feed.name, Feed(feed.name, feed.items), feed.categories ?? new string[0]);
+            return Launch();
+        }
+
+        /// <summary>Starts a main window on the channel files now in Channels/.</summary>
+        public static frmMain Launch()
+        {
+            Close();
             Run(() =>
             {
                 SettingsMgr.Instance.StartupDelayInSec = 0;
@@ -145,21 +152,32 @@ namespace G19_RSS_Reader.Tests
         }
 
         /// <summary>
-        /// Closes the main window; closing disposes shared fonts for good, so they are made anew
-        /// for the next window of this test process.
+        /// Puts the main window away without closing it, since closing disposes shared fonts for
+        /// the rest of this test process (see Revive).
         /// </summary>
         public static void Close()
         {
             if (Main == null) return;
             Run(() =>
             {
-                if (!Main.IsDisposed) Main.Close();
-                SettingsMgr.Instance.Load();
-                Set(typeof(LCDBaseMenu), "ChoiceFont", new Font("Arial", 10f, FontStyle.Regular));
-                Set(typeof(frmMain), "ItemProgressFont", new Font("Arial", 8f, FontStyle.Bold));
+                frmMain.timCycleItems.Tick -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), Main, "timCycleItems_Tick");
+                ((System.ComponentModel.IContainer)Get(Main, "components")).Dispose();
+                Main.Hide();
                 LCDMenuMgr.MenuIsActive = false;
                 LCDMenuMgr.ActiveMenu = (LCDBaseMenu)Get(typeof(LCDMenuMgr), "MainMenu");
                 LCDMenuMgr.ActiveMenu.SelChoiceIdx = 0;
+            });
+            Main = null;
+        }
+
+        /// <summary>After a real close: makes the shared fonts it disposed anew.</summary>
+        public static void Revive()
+        {
+            Run(() =>
+            {
+                SettingsMgr.Instance.Load();
+                Set(typeof(LCDBaseMenu), "ChoiceFont", new Font("Arial", 10f, FontStyle.Regular));
+                Set(typeof(frmMain), "ItemProgressFont", new Font("Arial", 8f, FontStyle.Bold));
             });
             Main = null;
         }
