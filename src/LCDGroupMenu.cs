@@ -42,11 +42,10 @@ namespace G19_RSS_Reader
                     m_SelChoiceIdx = value;
                 }
 
-                // Long lists scroll so the selected row stays at the top. This uses the raw value,
-                // not the wrapped one.
+                // Long lists scroll so the selected row stays at the top.
                 if (Choices.Count >= ScrollAt)
                 {
-                    ScrollValueY = -value * ChoiceSpacingY;
+                    ScrollValueY = -m_SelChoiceIdx * ChoiceSpacingY;
                 }
             }
         }

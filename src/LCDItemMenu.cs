@@ -42,9 +42,9 @@ namespace G19_RSS_Reader
 
                 if (Choices.Count >= ScrollAt)
                 {
-                    // Scrolls by the raw value, so the selected row sits at ChoiceOffsetTop once
-                    // the list has nine or more choices.
-                    ScrollValueY = -value * ChoiceSpacingY;
+                    // Scrolls by the wrapped index, so the selected row sits at ChoiceOffsetTop
+                    // once the list has nine or more choices.
+                    ScrollValueY = -m_SelChoiceIdx * ChoiceSpacingY;
                 }
             }
         }

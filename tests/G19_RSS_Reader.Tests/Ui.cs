@@ -142,6 +142,7 @@ namespace G19_RSS_Reader.Tests
             {
                 SettingsMgr.Instance.StartupDelayInSec = 0;
                 SettingsMgr.Instance.OnStartupRandomizeChannel = false;
+                SettingsMgr.Instance.Save();
                 StoredChannelMgr.Instance.LoadChannels();
                 Set(typeof(GroupMgr).GetField("Instance").GetValue(null), "m_ActiveGroup", GroupMgr.AllGroup);
                 Main = new frmMain();
