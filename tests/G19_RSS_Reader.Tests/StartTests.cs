@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Xunit;
 
@@ -86,6 +88,46 @@ namespace G19_RSS_Reader.Tests
 
             Assert.Contains("Required title-attribute missing.", File.ReadAllText(Path.Combine(Ui.Dir, "ErrorLog.txt")));
             Assert.Equal("Untitled item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
+        }
+
+        [Fact]
+        public void Start_DrawsTheDefaultLogo_TheFeedsImage_OrTheCustomLogo()
+        {
+            Ui.Start(("A", 1, null));
+            Func<int> logo = () => Ui.Frame().GetPixel(20, 10).ToArgb();
+            Assert.Equal(Color.FromArgb(0x80, 0x80, 0x80).ToArgb(), logo());
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:18519/");
+            listener.Start();
+            Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                using (var b = new Bitmap(60, 36))
+                {
+                    using (Graphics g = Graphics.FromImage(b)) g.Clear(Color.Red);
+                    b.Save(context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Png);
+                }
+                context.Response.Close();
+            });
+            string feed = Ui.Feed("A", 1);
+            XDocument doc = XDocument.Load(feed);
+            doc.Root.Element("channel").Add(new XElement("image", new XElement("url", "http://localhost:18519/logo.png"), new XElement("title", "A"), new XElement("link", "http://localhost/")));
+            doc.Save(feed);
+            Ui.Call(Ui.Main, "OnRedownloadChannels", Ui.Main, EventArgs.Empty);
+            Ui.Press("right");
+            listener.Stop();
+            Assert.Equal(Color.Red.ToArgb(), logo());
+
+            Directory.CreateDirectory(Path.Combine(Ui.Dir, "ChannelLogos"));
+            using (var b = new Bitmap(60, 36))
+            {
+                using (Graphics g = Graphics.FromImage(b)) g.Clear(Color.Blue);
+                b.Save(Path.Combine(Ui.Dir, "ChannelLogos", "blue.png"));
+            }
+            RSSMgr.Instance.ActiveChannel.ChannelOptions.CustomLogoFileName = "blue.png";
+            Ui.Press("right");
+            Assert.Equal(Color.Blue.ToArgb(), logo());
         }
     }
 }
