@@ -7,11 +7,11 @@ using Xunit;
 namespace G19_RSS_Reader.Tests
 {
     /// <summary>
-    /// A second start of the program (job 15), answered with xdotool as a user would. Mono names
-    /// every other Mono process "mono-sgen", so the copies run on a Mono binary named after the
-    /// program, as the program's own image is named on Windows.
+    /// The program as its own process, driven with xdotool as a user would: a second start (job 15)
+    /// and Exit from the LCD menu (jobs 7, 14). Mono names every other Mono process "mono-sgen", so
+    /// the copies run on a Mono binary named after the program, as its image is named on Windows.
     /// </summary>
-    public class SingleInstanceTests
+    public class ProcessTests
     {
         static string Xdotool(string args)
         {
@@ -37,14 +37,45 @@ namespace G19_RSS_Reader.Tests
             return Process.Start(new ProcessStartInfo(Path.Combine(folder, "G19_RSS_Reader"), "\"" + Path.Combine(Ui.Dir, "G19_RSS_Reader.exe") + "\"") { UseShellExecute = false, WorkingDirectory = folder });
         }
 
-        [Fact]
-        public void SecondStart_AsksToEndTheOtherCopy_AndExitsOnNo()
+        static void Click(string window) { Xdotool("mousemove --window " + WaitForWindow(window) + " 5 5 click 1"); Thread.Sleep(300); }
+
+        static string Folder()
         {
             string folder = Path.Combine(Ui.Dir, "instance");
             Directory.CreateDirectory(folder);
             Ui.Run(() => { SettingsMgr.Instance.StartupDelayInSec = 0; SettingsMgr.Instance.Save(); });
             File.Copy(Path.Combine(Ui.Dir, "Settings.xml"), Path.Combine(folder, "Settings.xml"), true);
             File.Copy("/usr/bin/mono-sgen", Path.Combine(folder, "G19_RSS_Reader"), true);
+            return folder;
+        }
+
+        [Fact]
+        public void ExitFromTheLCDMenu_EndsTheProgramAndSavesItsFiles()
+        {
+            string folder = Folder();
+            Process program = StartProgram(folder);
+            try
+            {
+                WaitForWindow("^Hardware not found.$");
+                File.Delete(Path.Combine(folder, "Settings.xml"));
+                Click("^OK$");
+                Click("^MENU$");
+                Click("^\\^$");
+                Click("^OK$");
+
+                Assert.True(program.WaitForExit(20000));
+                Assert.True(File.Exists(Path.Combine(folder, "Settings.xml")));
+            }
+            finally
+            {
+                if (!program.HasExited) program.Kill();
+            }
+        }
+
+        [Fact]
+        public void SecondStart_AsksToEndTheOtherCopy_AndExitsOnNo()
+        {
+            string folder = Folder();
             Process first = StartProgram(folder), second = null;
             try
             {
@@ -52,7 +83,7 @@ namespace G19_RSS_Reader.Tests
                 second = StartProgram(folder);
                 WaitForWindow("^Other instances detected$");
 
-                Xdotool("mousemove --window " + WaitForWindow("^No$") + " 5 5 click 1");
+                Click("^No$");
 
                 Assert.True(second.WaitForExit(20000));
                 Assert.False(first.HasExited);
