@@ -41,11 +41,12 @@ namespace G19_RSS_Reader.Tests
 
         static string Folder()
         {
+            Ui.Close();
             string folder = Path.Combine(Ui.Dir, "instance");
             Directory.CreateDirectory(folder);
             Ui.Run(() => { SettingsMgr.Instance.StartupDelayInSec = 0; SettingsMgr.Instance.Save(); });
             File.Copy(Path.Combine(Ui.Dir, "Settings.xml"), Path.Combine(folder, "Settings.xml"), true);
-            File.Copy("/usr/bin/mono-sgen", Path.Combine(folder, "G19_RSS_Reader"), true);
+            if (!File.Exists(Path.Combine(folder, "G19_RSS_Reader"))) File.Copy("/usr/bin/mono-sgen", Path.Combine(folder, "G19_RSS_Reader"));
             return folder;
         }
 
@@ -68,7 +69,7 @@ namespace G19_RSS_Reader.Tests
             }
             finally
             {
-                if (!program.HasExited) program.Kill();
+                if (!program.HasExited) { program.Kill(); program.WaitForExit(); }
             }
         }
 
@@ -91,7 +92,7 @@ namespace G19_RSS_Reader.Tests
             finally
             {
                 foreach (Process p in new[] { first, second })
-                    if (p != null && !p.HasExited) p.Kill();
+                    if (p != null && !p.HasExited) { p.Kill(); p.WaitForExit(); }
             }
         }
     }
