@@ -23,8 +23,6 @@ namespace G19_RSS_Reader
         private static readonly int MaxHeight = 224 - frmMain.ContentOffset.Y;
         private const int MaxWidth = 302;
 
-        private const int AutoScrollDelayInMS = 750;
-
         private string Text = string.Empty;
         private Rectangle AABB = Rectangle.Empty;
         private int ScrollValue = 0;
@@ -83,8 +81,8 @@ namespace G19_RSS_Reader
         }
 
         /// <summary>
-        /// Called once per tick: scrolls until an end is reached, then waits at least 750 ms since
-        /// the last reversal before turning back.
+        /// Called once per tick: scrolls until an end is reached, then waits at least the Scrolling
+        /// Reverse Delay setting since the last reversal before turning back.
         /// </summary>
         public void AutoScroll()
         {
@@ -93,9 +91,7 @@ namespace G19_RSS_Reader
                 if (ScrollDown() == false) //no more scroll to reach
                 {
                     TimeSpan ElapsedTime = DateTime.Now - LastAutoScrollReverseTimeStamp;
-                    // Milliseconds is only the 0-999 component of the span, so a wait of 1.2 s
-                    // reads as 200 and does not reverse on that tick.
-                    if (ElapsedTime.Milliseconds >= AutoScrollDelayInMS)
+                    if (ElapsedTime.TotalMilliseconds >= SettingsMgr.Instance.ScrollDelayInMS)
                     {
                         ScrollDirection *= -1;
                         LastAutoScrollReverseTimeStamp = DateTime.Now;
@@ -107,7 +103,7 @@ namespace G19_RSS_Reader
                 if (ScrollUp() == false)
                 {
                     TimeSpan ElapsedTime = DateTime.Now - LastAutoScrollReverseTimeStamp;
-                    if (ElapsedTime.Milliseconds >= AutoScrollDelayInMS)
+                    if (ElapsedTime.TotalMilliseconds >= SettingsMgr.Instance.ScrollDelayInMS)
                     {
                         ScrollDirection *= -1;
                         LastAutoScrollReverseTimeStamp = DateTime.Now;

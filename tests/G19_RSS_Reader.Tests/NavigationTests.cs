@@ -101,15 +101,20 @@ namespace G19_RSS_Reader.Tests
                 int bottom = offset();
                 Assert.True(bottom < -100);
 
+                SettingsMgr.Instance.ScrollDelayInMS = 5000;
+                Thread.Sleep(1000);
+                Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 Assert.Equal(bottom, offset());
-                Thread.Sleep(800);
+                SettingsMgr.Instance.ScrollDelayInMS = 300;
+                Thread.Sleep(300);
                 Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 Assert.True(offset() > bottom);
             }
             finally
             {
+                SettingsMgr.Instance.ScrollDelayInMS = 1250;
                 DMcLgLCD.Attach(-1);
             }
         }
