@@ -123,8 +123,8 @@ namespace G19_RSS_Reader.Tests
         }
 
         /// <summary>
-        /// Closes the running main window (as the user does), then starts a new one on the stored
-        /// channels written by feeds: name =&gt; item count.
+        /// Puts the running main window away, then starts a new one on channel files written for
+        /// the feeds given: name, item count, categories.
         /// </summary>
         public static frmMain Start(params (string name, int items, string[] categories)[] feeds)
         {
