@@ -148,12 +148,12 @@ namespace G19_RSS_Reader
 
         public void Dispose()
         {
+            // The stored channel outlives this channel (a refresh reuses it), so its custom logo
+            // is released by StoredChannelMgr when the program closes.
             if (Image != null)
             {
                 Image.Dispose();
             }
-
-            ChannelOptions.Dispose();
         }
 
         public void ActivateLastItem()
@@ -299,7 +299,9 @@ namespace G19_RSS_Reader
                 // Options must be attached before the filter below, which reads them.
                 channel.ChannelOptions = storedChannel;
             }
-            catch(FileNotFoundException)
+            // Any failure to fetch the URL (http error, no connection, missing file or folder,
+            // empty or malformed URL) counts as unreachable.
+            catch (Exception e) when (!(e is XmlException))
             {
                 MessageBox.Show(String.Format("The url \"{0}\" could not be reached.", storedChannel.ChannelUrl), "Error attempting to download RSS channel", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;

@@ -84,6 +84,10 @@ namespace G19_RSS_Reader
                 //Dispose channels that will be refreshed
                 Channels.ForEach(c => c.Dispose());
 
+                // ActiveChannel reads GroupedChannels, which holds the old channels until the
+                // groups are rebuilt below.
+                RSSChannel oldActive = ActiveChannelIdx != -1 ? ActiveChannel : null;
+                RSSChannel newActive = null;
                 int cNr;
                 string guid;
                 for (cNr = 0; cNr < Channels.Count; cNr++)
@@ -91,16 +95,24 @@ namespace G19_RSS_Reader
                     // The GUID is read before the channel object is replaced, while the old item
                     // is still reachable.
                     guid = Channels[cNr].ActiveItem.GUID;
+                    bool wasActive = Channels[cNr] == oldActive;
                     Channels[cNr] = RSSChannel.Download(Channels[cNr].ChannelOptions);
 
                     //Get item name and select that item after download again
-                    if (Channels[cNr] == ActiveChannel)
-                        Channels[cNr].SetActiveItemByGUID(guid);
+                    if (wasActive && Channels[cNr] != null)
+                    {
+                        newActive = Channels[cNr];
+                        newActive.SetActiveItemByGUID(guid);
+                    }
                 }
+                // A channel whose download failed is left out.
+                Channels.RemoveAll(c => c == null);
 
-                // Groups are rebuilt after all channels are replaced, because ActiveChannel reads
-                // from GroupedChannels.
+                // Groups are rebuilt after all channels are replaced; that selects the first
+                // channel, so the refreshed active channel is selected again.
                 GroupMgr.Instance.AssignGroup();
+                if (GroupMgr.Instance.GroupedChannels.Contains(newActive))
+                    ActiveChannelIdx = GroupMgr.Instance.GroupedChannels.IndexOf(newActive);
             }
         }
 
@@ -263,8 +275,9 @@ namespace G19_RSS_Reader
                 {
                     Channels.Add(RSSChannel.Download(storedChannel));
                 }
-                // Channels without items are dropped, so every kept channel has an item to show.
-                Channels.RemoveAll(c => c.Items.Count == 0);
+                // Channels that could not be downloaded (null) or have no items are dropped, so
+                // every kept channel has an item to show.
+                Channels.RemoveAll(c => c == null || c.Items.Count == 0);
                 // Names are compared with a culture-sensitive, case-sensitive string.Compare.
                 Channels.Sort((a, b) => string.Compare(a.ChannelName, b.ChannelName));
 

@@ -68,7 +68,8 @@ namespace G19_RSS_Reader
             return new System.IO.DirectoryInfo(StoredChannelPath).GetFiles("*.xml", SearchOption.AllDirectories);
         }
         /// <summary>
-        /// Disposes the fonts of every channel; the channels must not be drawn afterwards.
+        /// Disposes the fonts and custom logos of every channel; the channels must not be drawn
+        /// afterwards.
         /// </summary>
         public void Dispose()
         {
@@ -76,6 +77,7 @@ namespace G19_RSS_Reader
             {
                 channel.TitleFont.Dispose();
                 channel.ContentFont.Dispose();
+                channel.Dispose();
             }
         }
         public void RemoveOldMarkedItems()

@@ -117,11 +117,14 @@ namespace G19_RSS_Reader.Tests
             Assert.Contains(RSSMgr.Instance.Channels, c => c.EffectiveChannelName == "News" && c.Items.Count == 3);
             Assert.Equal("", Control<TextBox>("txtNewChannelUrl").Text);
 
-            Ui.Run(() => { Control<TextBox>("txtNewChannelUrl").Text = Path.Combine(Ui.Dir, "no-such-feed.rss"); Control<TextBox>("txtNewChannelDisplayName").Text = "Bad"; });
-            Click("btnAddNewChannel_Click");
+            foreach (string url in new[] { Path.Combine(Ui.Dir, "no-such-feed.rss"), Path.Combine(Ui.Dir, "no-such-folder/feed.rss"), "", "http://localhost:18519/none.rss" })
+            {
+                Ui.Run(() => { Control<TextBox>("txtNewChannelUrl").Text = url; Control<TextBox>("txtNewChannelDisplayName").Text = "Bad"; });
+                Click("btnAddNewChannel_Click");
 
-            Assert.Equal("Failure", Ui.Captions.Last());
-            Assert.False(File.Exists(Path.Combine(Ui.Channels, "Bad.xml")));
+                Assert.Equal("Failure", Ui.Captions.Last());
+                Assert.False(File.Exists(Path.Combine(Ui.Channels, "Bad.xml")));
+            }
             Assert.DoesNotContain(StoredChannelMgr.Instance.Channels, c => c.DisplayName == "Bad");
         }
 

@@ -75,6 +75,20 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
+        public void Start_WithAFeedFileGone_SaysSoOnceAndShowsTheOtherChannel()
+        {
+            Ui.Start();
+            Ui.Channel("Gone", Path.Combine(Ui.Dir, "no-such-feed.rss"));
+            Ui.Channel("A", Ui.Feed("A", 1));
+            Ui.Captions.Clear();
+
+            Ui.Launch();
+
+            Assert.Single(Ui.Captions, "Error attempting to download RSS channel");
+            Assert.Equal("A item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
+        }
+
+        [Fact]
         public void Start_FeedMissingRequiredElement_IsLoggedAndStillShown()
         {
             Ui.Start();
@@ -126,6 +140,9 @@ namespace G19_RSS_Reader.Tests
                 b.Save(Path.Combine(Ui.Dir, "ChannelLogos", "blue.png"));
             }
             RSSMgr.Instance.ActiveChannel.ChannelOptions.CustomLogoFileName = "blue.png";
+            Ui.Press("right");
+            Assert.Equal(Color.Blue.ToArgb(), logo());
+            Ui.Call(Ui.Main, "OnRedownloadChannels", Ui.Main, EventArgs.Empty);
             Ui.Press("right");
             Assert.Equal(Color.Blue.ToArgb(), logo());
         }

@@ -49,6 +49,19 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
+        public void Redownload_KeepsTheShownChannelAndItem_AndLeavesOutAFeedNowGone()
+        {
+            frmMain main = Ui.Start(("A", 1, null), ("B", 1, null), ("C", 3, null));
+            Ui.Press("down", "down", "right");
+            File.Delete(Path.Combine(Ui.Dir, "feed-A.rss"));
+
+            Perform(main, "Redownload Channels");
+
+            Assert.Equal(new[] { "B", "C" }, RSSMgr.Instance.Channels.Select(c => c.ChannelName));
+            Assert.Equal("C item 2", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
+        }
+
+        [Fact]
         public void ErrorLog_NewestFirst_TrayShowsErrorIcon_NoLogSaysSo()
         {
             frmMain main = Ui.Start(("A", 1, null));
