@@ -131,7 +131,7 @@ namespace G19_RSS_Reader
             Image tempImage = new Bitmap(AABB.Width, AABB.Height);
             Graphics g_temp = Graphics.FromImage(tempImage);
             if (channel.ChannelOptions.DisplayContentBG == eOverride.Always ||
-                SettingsMgr.Instance.DisplayContentBG == true)
+                (channel.ChannelOptions.DisplayContentBG == eOverride.GlobalDefault && SettingsMgr.Instance.DisplayContentBG == true))
             {
                 g_temp.FillRectangle(new SolidBrush(SettingsMgr.Instance.DefaultContentBGColor), AABB);
             }

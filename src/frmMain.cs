@@ -487,7 +487,7 @@ namespace G19_RSS_Reader
                             {
                                 if (RSSMgr.Instance.ActiveChannel.ChannelOptions.CustomLogo == null)
                                 {
-                                    if (RSSMgr.Instance.ActiveChannel.Image != null && RSSMgr.Instance.ActiveChannel.Image.ActualImage != null)
+                                    if (RSSMgr.Instance.ActiveChannel.ChannelOptions.RenderChannelImage && RSSMgr.Instance.ActiveChannel.Image != null && RSSMgr.Instance.ActiveChannel.Image.ActualImage != null)
                                     {
                                         RenderLogo(ref g, RSSMgr.Instance.ActiveChannel.Image.ActualImage);
                                     }

@@ -108,6 +108,8 @@ namespace G19_RSS_Reader
 			this.tabControl1.SelectedIndex = 0;
 			this.tabControl1.Size = new System.Drawing.Size(972, 439);
 			this.tabControl1.TabIndex = 4;
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tpRSSFeeds_Enter);
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tpGroups_Enter);
 			// 
 			// tpGeneral
 			// 
@@ -140,7 +142,6 @@ namespace G19_RSS_Reader
 			this.tpRSSFeeds.TabIndex = 1;
 			this.tpRSSFeeds.Text = "RSS Feeds";
 			this.tpRSSFeeds.UseVisualStyleBackColor = true;
-			this.tpRSSFeeds.Enter += new System.EventHandler(this.tpRSSFeeds_Enter);
 			// 
 			// panel3
 			// 
@@ -370,7 +371,6 @@ namespace G19_RSS_Reader
 			this.tpGroups.Size = new System.Drawing.Size(964, 413);
 			this.tpGroups.TabIndex = 3;
 			this.tpGroups.Text = "Groups";
-			this.tpGroups.Enter += new System.EventHandler(this.tpGroups_Enter);
 			// 
 			// btnDeleteGroup
 			// 

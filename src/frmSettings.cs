@@ -29,8 +29,9 @@ namespace G19_RSS_Reader
 		}
 
 		/// <summary>
-		/// The list is rebuilt each time the tab gains focus, so channels added on the Add RSS Feed
-		/// tab appear here.
+		/// The list is rebuilt each time a tab is selected, so channels added on the Add RSS Feed
+		/// tab appear here. (Not on the page's Enter: Mono raises it on every focus move inside the
+		/// page, which would drop the selection.)
 		/// </summary>
 		private void tpRSSFeeds_Enter(object sender, EventArgs e)
 		{
@@ -338,6 +339,8 @@ namespace G19_RSS_Reader
 					// StoredChannel object is dropped from RSSMgr. If none matches, Find returns
 					// null and Remove(null) removes nothing.
 					RSSMgr.Instance.Channels.Remove(RSSMgr.Instance.Channels.Find(c => c.ChannelOptions == selItm));
+					// The LCD shows the grouped channels, a copy that is rebuilt here.
+					GroupMgr.Instance.AssignGroup();
 					File.Delete(selItm.FullPathToXMLFile);
 					lstAllRSSFeeds.Items.RemoveAt(lstAllRSSFeeds.SelectedIndex);
 				}

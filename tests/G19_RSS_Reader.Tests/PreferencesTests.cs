@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -28,6 +29,21 @@ namespace G19_RSS_Reader.Tests
         T Control<T>(string name) { return (T)Ui.Get(form, name); }
 
         void Click(string handler) { Ui.Call(form, handler, form, EventArgs.Empty); }
+
+        /// <summary>Clicks a control with the mouse; a list at the row of an item.</summary>
+        void ClickOn(string control, object item = null)
+        {
+            var c = Control<Control>(control);
+            Ui.Click(c, item == null ? default(Rectangle) : Ui.Run(() => ((ListBox)c).GetItemRectangle(((ListBox)c).Items.IndexOf(item))));
+        }
+
+        /// <summary>Hides the main window, which lies over the dialog, and clicks the header of a tab.</summary>
+        void ClickTab(int tab)
+        {
+            var tabs = Control<TabControl>("tabControl1");
+            Ui.Run(() => Ui.Main.Hide());
+            Ui.Click(tabs, Ui.Run(() => tabs.GetTabRect(tab)));
+        }
 
         static XElement Stored(string channel) { return XDocument.Load(Path.Combine(Ui.Channels, channel + ".xml")).Root; }
 
@@ -72,33 +88,33 @@ namespace G19_RSS_Reader.Tests
         public void RSSFeeds_ListEditCategoriesAndDelete()
         {
             Ui.Start(("A", 1, null), ("B", 1, null));
-            Click("tpRSSFeeds_Enter");
+            ClickTab(1);
             var feeds = Control<ListBox>("lstAllRSSFeeds");
             Assert.Equal(2, feeds.Items.Count);
-            int a = StoredChannelMgr.Instance.Channels.FindIndex(c => c.ChannelUrl.Contains("feed-A"));
-            Ui.Run(() => feeds.SelectedIndex = a);
-            var channel = (StoredChannel)Control<PropertyGrid>("pgEditRssFeed").SelectedObject;
+            ClickOn("lstAllRSSFeeds", StoredChannelMgr.Instance.Channels.Single(c => c.ChannelUrl.Contains("feed-A")));
+            var grid = Control<PropertyGrid>("pgEditRssFeed");
+            Ui.Click(grid, new Rectangle(40, 60, 1, 1));
 
-            channel.DisplayName = "Renamed";
+            ((StoredChannel)grid.SelectedObject).DisplayName = "Renamed";
             Ui.Call(form, "pgEditRssFeed_PropertyValueChanged", form, null);
             Assert.Equal("Renamed", Stored("A").Element("DisplayName").Value);
 
-            var text = Control<TextBox>("txtNewCategory");
             foreach (string category in new[] { "tech", "", "tech", "news" })
             {
-                Ui.Run(() => text.Text = category);
-                Click("btnAddCategory_Click");
+                Ui.Run(() => Control<TextBox>("txtNewCategory").Text = category);
+                ClickOn("btnAddCategory");
             }
             Assert.Equal(new[] { "tech", "news" }, Stored("A").Element("Categories").Elements().Select(e => e.Value));
 
             Ui.Answer = DialogResult.Yes;
-            Ui.Run(() => Control<ListBox>("lstCategories").SelectedIndex = 0);
-            Click("btnDelCategory_Click");
+            ClickOn("lstCategories", "tech");
+            ClickOn("btnDelCategory");
             Assert.Equal(new[] { "news" }, Stored("A").Element("Categories").Elements().Select(e => e.Value));
 
-            Click("btnDelChannel_Click");
+            ClickOn("btnDelChannel");
             Assert.False(File.Exists(Path.Combine(Ui.Channels, "A.xml")));
             Assert.Equal(new[] { "B" }, RSSMgr.Instance.Channels.Select(c => c.ChannelName));
+            Assert.Equal(new[] { "B" }, GroupMgr.Instance.GroupedChannels.Select(c => c.ChannelName));
             Assert.Single(feeds.Items);
         }
 
@@ -133,22 +149,21 @@ namespace G19_RSS_Reader.Tests
         {
             Ui.Start(("A", 1, new[] { "tech" }), ("B", 1, new[] { "news" }));
             string groupsXml = Path.Combine(Ui.Dir, "Data/Groups.xml");
-            Click("tpGroups_Enter");
-            var groups = Control<ListBox>("lstGroups");
+            ClickTab(3);
             var available = Control<ListBox>("lstAvailableCatsForGroup");
-            var inGroup = Control<ListBox>("lstCatsInGroup");
             Assert.Equal(new[] { "news", "tech" }, available.Items.Cast<string>().OrderBy(c => c));
 
             foreach (string name in new[] { "Tech", "", "Tech" })
             {
                 Ui.Run(() => Control<TextBox>("txtNewGroup").Text = name);
-                Click("btnAddGroup_Click");
+                ClickOn("btnAddGroup");
             }
             Assert.Equal(new[] { "Tech" }, GroupMgr.Instance.Groups.Select(g => g.Name));
 
-            Ui.Run(() => { groups.SelectedIndex = 0; available.SelectedItem = "tech"; });
-            Click("btnAddCatToGroup_Click");
-            Assert.Equal(new[] { "tech" }, inGroup.Items.Cast<string>());
+            ClickOn("lstGroups", GroupMgr.Instance.Groups[0]);
+            ClickOn("lstAvailableCatsForGroup", "tech");
+            ClickOn("btnAddCatToGroup");
+            Assert.Equal(new[] { "tech" }, Control<ListBox>("lstCatsInGroup").Items.Cast<string>());
             Assert.Equal("tech", XDocument.Load(groupsXml).Root.Element("Group").Element("Categories").Element("Category").Value);
 
             Ui.Press("menu", "down", "ok");
@@ -156,12 +171,12 @@ namespace G19_RSS_Reader.Tests
             Ui.Press("down", "down", "ok");
             Assert.Equal(new[] { "A" }, GroupMgr.Instance.GroupedChannels.Select(c => c.ChannelName));
 
-            Ui.Run(() => inGroup.SelectedIndex = 0);
-            Click("btnRemoveCatFromGroup_Click");
+            ClickOn("lstCatsInGroup", "tech");
+            ClickOn("btnRemoveCatFromGroup");
             Assert.Empty(GroupMgr.Instance.Groups[0].Categories);
 
             Ui.Answer = DialogResult.Yes;
-            Click("btnDeleteGroup_Click");
+            ClickOn("btnDeleteGroup");
             Assert.Empty(GroupMgr.Instance.Groups);
             Assert.Empty(XDocument.Load(groupsXml).Root.Elements());
         }

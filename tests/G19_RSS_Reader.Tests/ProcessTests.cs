@@ -13,19 +13,11 @@ namespace G19_RSS_Reader.Tests
     /// </summary>
     public class ProcessTests
     {
-        static string Xdotool(string args)
-        {
-            var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output.Trim();
-        }
-
         static string WaitForWindow(string name)
         {
             for (int i = 0; i < 150; i++)
             {
-                string found = Xdotool("search --onlyvisible --name \"" + name + "\"");
+                string found = Ui.Xdotool("search --onlyvisible --name \"" + name + "\"");
                 if (found != "") return found.Split('\n')[0];
                 Thread.Sleep(200);
             }
@@ -37,7 +29,7 @@ namespace G19_RSS_Reader.Tests
             return Process.Start(new ProcessStartInfo(Path.Combine(folder, "G19_RSS_Reader"), "\"" + Path.Combine(Ui.Dir, "G19_RSS_Reader.exe") + "\"") { UseShellExecute = false, WorkingDirectory = folder });
         }
 
-        static void Click(string window) { Xdotool("mousemove --window " + WaitForWindow(window) + " 5 5 click 1"); Thread.Sleep(300); }
+        static void Click(string window) { Ui.Xdotool("mousemove --window " + WaitForWindow(window) + " 5 5 click 1"); Thread.Sleep(300); }
 
         static string Folder()
         {

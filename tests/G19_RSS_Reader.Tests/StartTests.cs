@@ -75,6 +75,20 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
+        public void ContentBackground_ChannelSetToNever_DrawsNoBoxBehindTheDescription()
+        {
+            Ui.Start(("A", 2, null));
+            Func<int> boxCorner = () => Ui.Frame().GetPixel(9, 43).ToArgb();
+            Func<int> background = () => Ui.Frame().GetPixel(300, 200).ToArgb();
+            Assert.NotEqual(background(), boxCorner());
+
+            RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayContentBG = eOverride.Never;
+            Ui.Press("right");
+
+            Assert.Equal(background(), boxCorner());
+        }
+
+        [Fact]
         public void Start_WithAFeedFileGone_SaysSoOnceAndShowsTheOtherChannel()
         {
             Ui.Start();
@@ -132,6 +146,9 @@ namespace G19_RSS_Reader.Tests
             Ui.Press("right");
             listener.Stop();
             Assert.Equal(Color.Red.ToArgb(), logo());
+            RSSMgr.Instance.ActiveChannel.ChannelOptions.RenderChannelImage = false;
+            Ui.Press("right");
+            Assert.Equal(Color.FromArgb(0x80, 0x80, 0x80).ToArgb(), logo());
 
             Directory.CreateDirectory(Path.Combine(Ui.Dir, "ChannelLogos"));
             using (var b = new Bitmap(60, 36))

@@ -190,6 +190,22 @@ namespace G19_RSS_Reader.Tests
                 Call(Main, "btnSim" + char.ToUpper(b[0]) + b.Substring(1) + "_Click", Main, EventArgs.Empty);
         }
 
+        public static string Xdotool(string args)
+        {
+            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output.Trim();
+        }
+
+        /// <summary>Clicks a control with the mouse, in the middle of an area of it or of the whole control.</summary>
+        public static void Click(Control control, Rectangle area = default(Rectangle))
+        {
+            Point p = Run(() => control.PointToScreen(area.IsEmpty ? new Point(control.Width / 2, control.Height / 2) : new Point(area.X + area.Width / 2, area.Y + area.Height / 2)));
+            Xdotool("mousemove " + p.X + " " + p.Y + " click 1");
+            Pump(300);
+        }
+
         /// <summary>The picture on the LCD: the debug window's background, or the device's frame.</summary>
         public static Bitmap Frame()
         {
