@@ -36,7 +36,7 @@ namespace G19_RSS_Reader
                 {"Channel List"},
                 {"Reset Read-Items"},
                 {"Reset Read-Items (all channels)"},
-                {DelayedItemsNo},
+                {SettingsMgr.Instance.DelayModeIsActive ? DelayedItemsYes : DelayedItemsNo},
                 {"Open Delayed Items"},
                 {"Settings"},
                 {"Exit"}
@@ -82,6 +82,9 @@ namespace G19_RSS_Reader
                 case 4: //Reset Read-Items
                     RSSMgr.Instance.ActiveChannel.ChannelOptions.ItemsMarkedAsRead.Clear();
                     RSSMgr.Instance.ActiveChannel.ChannelOptions.SaveToHD();
+                    // Downloads again so the channel's read items show at once; the LCD stays on
+                    // this channel and item.
+                    RSSMgr.Instance.RefreshChannels();
                     LCDMenuMgr.MenuIsActive = false;
                     break;
                 case 5: //Reset Read-Items for all channels

@@ -37,10 +37,14 @@ namespace G19_RSS_Reader
                 {
                     m_ActiveChannelIdx = value;
 
-                    //Use per-channel item cycling interval if one is set
+                    //Use per-channel item cycling interval if one is set, else the global one
                     if (value != -1 && GroupMgr.Instance.GroupedChannels[value].ChannelOptions.ItemCycleInterval != 0)
                     {
                         frmMain.timCycleItems.Interval = GroupMgr.Instance.GroupedChannels[value].ChannelOptions.ItemCycleInterval * 1000;
+                    }
+                    else
+                    {
+                        frmMain.timCycleItems.Interval = SettingsMgr.Instance.ItemCycleInterval * 1000;
                     }
 
                     // A channel switch also loads a new item, so OnItemSwitch changes the

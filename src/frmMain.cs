@@ -873,7 +873,9 @@ namespace G19_RSS_Reader
         private void MenuOk()
         {
             LCDMenuMgr.ActiveMenu.SelectCurrentChoice();
-            Render();
+            // Exit closes and disposes the form (and the LCD picture); nothing is drawn after it.
+            if (!IsDisposed)
+                Render();
         }
         #endregion
 
@@ -939,7 +941,7 @@ namespace G19_RSS_Reader
         private void timCycleBG_Tick(object sender, EventArgs e)
         {
             // Random cycling skips channels that have their own fixed background.
-            if (SettingsMgr.Instance.BGCycleType == eBGCycleType.Cycle && RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage == string.Empty)
+            if (SettingsMgr.Instance.BGCycleType == eBGCycleType.Cycle && GroupMgr.Instance.HasChannels && RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage == string.Empty)
             {
                 BGMgr.Instance.SetRandomBGImage();
                 Render();

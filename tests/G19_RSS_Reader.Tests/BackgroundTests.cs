@@ -78,6 +78,15 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
+        public void CycleTimer_WithoutChannels_DoesNothing()
+        {
+            SettingsMgr.Instance.BGCycleType = eBGCycleType.Cycle;
+            frmMain main = Ui.Start();
+
+            Ui.Call(main, "timCycleBG_Tick", main, EventArgs.Empty);
+        }
+
+        [Fact]
         public void CycleTimer_PicksAnotherBackground_ButAChannelsOwnBackgroundStays()
         {
             SettingsMgr.Instance.BGCycleType = eBGCycleType.Cycle;

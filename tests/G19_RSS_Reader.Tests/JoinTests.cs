@@ -61,7 +61,7 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
-        public void NextChannel_WithItsOwnCycleInterval_SetsTimerInSeconds()
+        public void NextChannel_WithItsOwnCycleInterval_SetsTimerInSeconds_AChannelWithoutOneTheGlobalInterval()
         {
             Ui.Start(("A", 1, null), ("B", 1, null));
             StoredChannelMgr.Instance.Channels.Single(c => c.ChannelUrl.Contains("feed-B")).ItemCycleInterval = 5;
@@ -70,6 +70,8 @@ namespace G19_RSS_Reader.Tests
 
             Assert.Equal("B", RSSMgr.Instance.ActiveChannel.ChannelName);
             Assert.Equal(5000, frmMain.timCycleItems.Interval);
+            Ui.Press("down");
+            Assert.Equal(SettingsMgr.Instance.ItemCycleInterval * 1000, frmMain.timCycleItems.Interval);
         }
 
         [Fact]

@@ -66,6 +66,7 @@ namespace G19_RSS_Reader.Tests
 
                 Ui.Press("menu", "down", "down", "down", "down", "ok");
                 Assert.Empty(ReadMarks("B"));
+                Assert.Equal(new[] { "B item 1", "B item 2" }, RSSMgr.Instance.ActiveChannel.Items.Select(i => i.Title));
                 Assert.Equal(new[] { "A-1" }, ReadMarks("A"));
 
                 Ui.Press("menu", "down", "ok");
@@ -81,9 +82,12 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
-        public void Menu_DelayItems_TogglesDelayMode_AndOpenDelayedItemsEmptiesTheList()
+        public void Menu_DelayItems_StartsFromAndTogglesDelayMode_AndOpenDelayedItemsEmptiesTheList()
         {
             Ui.Start(("A", 1, null));
+            SettingsMgr.Instance.DelayModeIsActive = true;
+            Assert.Equal("Delay Items: Yes", ((List<string>)Ui.Get(new LCDMainMenu(), "Choices"))[6]);
+            SettingsMgr.Instance.DelayModeIsActive = false;
 
             Ui.Press("menu", "up", "up", "up", "up", "ok");
             Assert.Equal("Delay Items: Yes", Choices()[6]);

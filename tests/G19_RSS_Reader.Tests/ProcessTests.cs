@@ -26,7 +26,7 @@ namespace G19_RSS_Reader.Tests
 
         static Process StartProgram(string folder)
         {
-            return Process.Start(new ProcessStartInfo(Path.Combine(folder, "G19_RSS_Reader"), "\"" + Path.Combine(Ui.Dir, "G19_RSS_Reader.exe") + "\"") { UseShellExecute = false, WorkingDirectory = folder });
+            return Process.Start(new ProcessStartInfo(Path.Combine(folder, "G19_RSS_Reader"), "\"" + Path.Combine(Ui.Dir, "G19_RSS_Reader.exe") + "\"") { UseShellExecute = false, WorkingDirectory = folder, RedirectStandardOutput = true });
         }
 
         static void Click(string window) { Ui.Xdotool("mousemove --window " + WaitForWindow(window) + " 5 5 click 1"); Thread.Sleep(300); }
@@ -51,13 +51,16 @@ namespace G19_RSS_Reader.Tests
             {
                 WaitForWindow("^Hardware not found.$");
                 File.Delete(Path.Combine(folder, "Settings.xml"));
+                File.Delete(Path.Combine(Ui.Dir, "Data/DelayedItems.xml"));
                 Click("^OK$");
                 Click("^MENU$");
                 Click("^\\^$");
                 Click("^OK$");
 
                 Assert.True(program.WaitForExit(20000));
+                Assert.DoesNotContain("Exception", program.StandardOutput.ReadToEnd());
                 Assert.True(File.Exists(Path.Combine(folder, "Settings.xml")));
+                Assert.True(File.Exists(Path.Combine(Ui.Dir, "Data/DelayedItems.xml")));
             }
             finally
             {
