@@ -291,8 +291,9 @@ namespace G19_RSS_Reader
             try
             {
                 // The URL is fetched and parsed in one step, so network and XML errors both
-                // surface here.
-                var rssReader = new XmlTextReader(storedChannel.ChannelUrl);
+                // surface here. The reader is closed when this block is left, also on an error, so
+                // it lets go of its http connection or file.
+                using var rssReader = new XmlTextReader(storedChannel.ChannelUrl);
                 rssReader.XmlResolver = null;
                 var xdocReader = XDocument.Load(rssReader);
                 channel = new RSSChannel(xdocReader);

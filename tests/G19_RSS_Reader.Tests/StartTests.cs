@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Xunit;
@@ -100,6 +101,35 @@ namespace G19_RSS_Reader.Tests
 
             Assert.Single(Ui.Captions, "Error attempting to download RSS channel");
             Assert.Equal("A item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
+        }
+
+        [Fact]
+        public void Download_ClosesItsConnectionAfterReading()
+        {
+            string feed = File.ReadAllText(Ui.Feed("Kept", 1));
+            var listener = new TcpListener(IPAddress.Loopback, 18520);
+            listener.Start();
+            // Answers as a plain HTTP/1.0 server does: the length, the feed, then its side closed.
+            Task<int> server = Task.Run(() =>
+            {
+                using (Socket socket = listener.AcceptSocket())
+                {
+                    socket.ReceiveTimeout = 10000;
+                    socket.Receive(new byte[4096]);
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes(feed);
+                    socket.Send(System.Text.Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Length: " + body.Length + "\r\n\r\n"));
+                    socket.Send(body);
+                    socket.Shutdown(SocketShutdown.Send);
+                    // 0 once the client has closed its side; a timeout throws instead.
+                    return socket.Receive(new byte[1]);
+                }
+            });
+            StoredChannel stored = StoredChannel.FromXml(Path.Combine(Ui.Dir, "Data/NewChannelTemplate.xml"));
+            stored.ChannelUrl = "http://localhost:18520/kept.rss";
+
+            Assert.NotNull(RSSChannel.Download(stored));
+            try { Assert.Equal(0, server.Result); }
+            finally { listener.Stop(); }
         }
 
         [Fact]

@@ -100,9 +100,6 @@ namespace G19_RSS_Reader.Tests
         public static string Feed(string name, int items)
         {
             string path = Path.Combine(Dir, "feed-" + name + ".rss");
-            // The program never closes its feed readers; their finalizers let go of the file.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             new XDocument(new XElement("rss", new XAttribute("version", "2.0"), new XElement("channel",
                 new XElement("title", name), new XElement("link", "http://localhost/" + name), new XElement("description", name),
                 Enumerable.Range(1, items).Select(i => new XElement("item",
