@@ -285,9 +285,6 @@ namespace G19_RSS_Reader
                 // Names are compared with a culture-sensitive, case-sensitive string.Compare.
                 Channels.Sort((a, b) => string.Compare(a.ChannelName, b.ChannelName));
 
-                if (Channels.Count > 0)
-                    m_ActiveChannelIdx = 0;
-
                 // Instance is null only while its static field initializer is still running.
                 if (Instance != null)
                     GroupMgr.Instance.AssignGroup();

@@ -360,6 +360,8 @@ namespace G19_RSS_Reader
             }
 
             BGMgr.Instance.Init();
+            // Set before the download: selecting the first channel there sets its own interval.
+            timCycleItems.Interval = SettingsMgr.Instance.ItemCycleInterval * 1000;
             RSSMgr.Instance.DownloadChannels();
             StoredChannelMgr.Instance.RemoveOldMarkedItems();
 
@@ -368,7 +370,6 @@ namespace G19_RSS_Reader
             // These settings are in seconds, and the timers take milliseconds. Example: 10 becomes
             // 10000.
             timCycleBG.Interval = SettingsMgr.Instance.BGCycleInterval * 1000;
-            timCycleItems.Interval = SettingsMgr.Instance.ItemCycleInterval * 1000;
             timRSSDownload.Interval = SettingsMgr.Instance.RSSDownloadInterval * 1000;
             // The first render waits for this timer. Item cycling starts only after that first
             // render succeeds.

@@ -75,6 +75,20 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
+        public void Start_FirstChannelWithItsOwnCycleInterval_SetsTimerToIt()
+        {
+            Ui.Start();
+            string channel = Ui.Channel("A", Ui.Feed("A", 2));
+            XDocument doc = XDocument.Load(channel);
+            doc.Root.Element("ItemCycleInterval").Value = "2";
+            doc.Save(channel);
+
+            Ui.Launch();
+
+            Assert.Equal(2000, frmMain.timCycleItems.Interval);
+        }
+
+        [Fact]
         public void ChannelList_AfterGroupChosen_ListsAndSelectsTheGroupsChannels()
         {
             Ui.Start(("A", 1, new[] { "tech" }), ("B", 1, null), ("C", 1, new[] { "tech" }));
