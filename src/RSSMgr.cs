@@ -109,8 +109,9 @@ namespace G19_RSS_Reader
                         newActive.SetActiveItemByGUID(guid);
                     }
                 }
-                // A channel whose download failed is left out.
-                Channels.RemoveAll(c => c == null);
+                // A channel whose download failed (null) or that has no items is left out, as at
+                // start, so every kept channel has an item to show.
+                Channels.RemoveAll(c => c == null || c.Items.Count == 0);
 
                 // Groups are rebuilt after all channels are replaced; that selects the first
                 // channel, so the refreshed active channel is selected again.

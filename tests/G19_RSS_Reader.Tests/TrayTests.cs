@@ -49,15 +49,17 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
-        public void Redownload_KeepsTheShownChannelAndItem_AndLeavesOutAFeedNowGone()
+        public void Redownload_KeepsTheShownChannelAndItem_AndLeavesOutAFeedNowGoneOrEmpty()
         {
             frmMain main = Ui.Start(("A", 1, null), ("B", 1, null), ("C", 3, null));
             Ui.Press("down", "down", "right");
             File.Delete(Path.Combine(Ui.Dir, "feed-A.rss"));
+            Ui.Feed("B", 0);
 
             Perform(main, "Redownload Channels");
+            Perform(main, "Redownload Channels");
 
-            Assert.Equal(new[] { "B", "C" }, RSSMgr.Instance.Channels.Select(c => c.ChannelName));
+            Assert.Equal(new[] { "C" }, RSSMgr.Instance.Channels.Select(c => c.ChannelName));
             Assert.Equal("C item 2", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
         }
 
