@@ -92,16 +92,17 @@ namespace G19_RSS_Reader.Tests
                 System.IO.File.WriteAllText(feed, System.IO.File.ReadAllText(feed).Replace("Long text 1", string.Concat(Enumerable.Repeat("A long line of text. ", 80))));
                 Ui.Channel("Long", feed);
                 main = Ui.Launch();
+                Ui.Run(() => ((System.Windows.Forms.Timer)Ui.Get(main, "timInput")).Stop());
                 GDI_TextScroller scroller = RSSMgr.Instance.ActiveChannel.ActiveItem.TextScroller;
                 Func<int> offset = () => (int)Ui.Get(scroller, "ScrollValue");
 
+                SettingsMgr.Instance.ScrollDelayInMS = 5000;
                 DMcLgLCD.Buttons = 2048;
                 for (int i = 0; i < 400 && (bool)scroller.GetType().GetProperty("CanScrollDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scroller); i++)
                     Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 int bottom = offset();
                 Assert.True(bottom < -100);
 
-                SettingsMgr.Instance.ScrollDelayInMS = 5000;
                 Thread.Sleep(1000);
                 Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
                 Ui.Call(main, "timInput_Tick", main, EventArgs.Empty);
