@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Threading;
 
@@ -567,17 +568,24 @@ namespace G19_RSS_Reader
             }
         }
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private void SendToLCD(ref Graphics g)
         {
+            // The bitmap handle is a copy of the frame; the library has taken it once the update
+            // returns, so it is deleted then.
+            IntPtr hBitmap = LCD.GetHbitmap();
             if (DMcLgLCD.LGLCD_DEVICE_BW == deviceType)
             {
-                DMcLgLCD.LcdUpdateBitmap(device, LCD.GetHbitmap(), DMcLgLCD.LGLCD_BMP_FORMAT_160x43x1);
+                DMcLgLCD.LcdUpdateBitmap(device, hBitmap, DMcLgLCD.LGLCD_BMP_FORMAT_160x43x1);
             }
             else
             {
                 // A 2 here is the bitmap format passed for the colour display.
-                DMcLgLCD.LcdUpdateBitmap(device, LCD.GetHbitmap(), 2);
+                DMcLgLCD.LcdUpdateBitmap(device, hBitmap, 2);
             }
+            DeleteObject(hBitmap);
 
             g.Dispose();
         }

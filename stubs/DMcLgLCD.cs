@@ -41,6 +41,8 @@ namespace G19_RSS_Reader
 
         public static int LcdUpdateBitmap(int device, IntPtr hBitmap, int format)
         {
+            // Like the device, it keeps only the newest frame.
+            if (LastFrame != null) LastFrame.Dispose();
             LastFrame = Image.FromHbitmap(hBitmap);
             LastFormat = format;
             return 0;

@@ -12,6 +12,13 @@ namespace G19_RSS_Reader.Tests
 {
     public class StartTests
     {
+        static long Memory()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            return System.Diagnostics.Process.GetCurrentProcess().WorkingSet64;
+        }
+
         [Fact]
         public void Start_WithoutKeyboard_ShowsFirstItemInDebugWindow()
         {
@@ -38,6 +45,12 @@ namespace G19_RSS_Reader.Tests
                 Assert.Equal(format, DMcLgLCD.LastFormat);
                 Assert.Equal(new Size(width, height), DMcLgLCD.LastFrame.Size);
                 Assert.True(Ui.Ink(DMcLgLCD.LastFrame, new Rectangle(61, 0, width - 61, Math.Min(36, height))) > 20);
+
+                // Each frame's bitmap handle is deleted once sent: 500 colour frames kept would hold
+                // 150 MB.
+                long before = Memory();
+                for (int i = 0; i < 500; i++) Ui.Call(main, "Render");
+                Assert.True(Memory() - before < 50 << 20);
             }
             finally
             {
