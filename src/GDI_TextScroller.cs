@@ -133,7 +133,8 @@ namespace G19_RSS_Reader
             if (channel.ChannelOptions.DisplayContentBG == eOverride.Always ||
                 (channel.ChannelOptions.DisplayContentBG == eOverride.GlobalDefault && SettingsMgr.Instance.DisplayContentBG == true))
             {
-                g_temp.FillRectangle(new SolidBrush(SettingsMgr.Instance.DefaultContentBGColor), AABB);
+                using (SolidBrush contentBG = new SolidBrush(SettingsMgr.Instance.DefaultContentBGColor))
+                    g_temp.FillRectangle(contentBG, AABB);
             }
 
             //Draw text onto the transparent content-BG bitmap

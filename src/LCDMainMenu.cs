@@ -123,6 +123,7 @@ namespace G19_RSS_Reader
                     frmSettings Settings = new frmSettings();
                     LCDMenuMgr.MenuIsActive = false;
                     Settings.ShowDialog();
+                    Settings.Dispose();
                     break;
                 case 9: //Exit
                     Application.Exit();

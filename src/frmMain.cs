@@ -406,7 +406,8 @@ namespace G19_RSS_Reader
         public void RenderLoadScreen()
         {
             Graphics g = Graphics.FromImage(LCD);
-            g.DrawImage(Image.FromFile(string.Format("{0}/Images/loadingScreen.png", Application.StartupPath)), ClientArea);
+            using (Image loadingScreen = Image.FromFile(string.Format("{0}/Images/loadingScreen.png", Application.StartupPath)))
+                g.DrawImage(loadingScreen, ClientArea);
             this.SendToLCD(ref g);
         }
 
@@ -419,8 +420,7 @@ namespace G19_RSS_Reader
                 // drawn while the channel data is being replaced. Using the ref overload means the
                 // finally block releases the lock only if it was actually taken.
                 Monitor.Enter(LockRenderAndDownload, ref lockTaken);
-                // This Graphics is disposed only by SendToLCD. In debug mode SendToLCD is never
-                // called, so it is not disposed there.
+                // This Graphics is disposed by SendToLCD, or in debug mode once the frame is shown.
                 Graphics g = Graphics.FromImage(LCD);
                 g.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
 
@@ -436,14 +436,15 @@ namespace G19_RSS_Reader
                         {
                             // An empty BackgroundImage means the channel follows the shared
                             // background cycle from BGMgr. Any other value is a file name under
-                            // Backgrounds, loaded from disk on every render.
+                            // Backgrounds, loaded from disk on every render and released after it.
                             if (RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage == string.Empty)
                             {
                                 g.DrawImage(BGMgr.Instance.ActiveImage, frmMain.ClientArea);
                             }
                             else
                             {
-                                g.DrawImage(Image.FromFile(string.Format("{0}/Backgrounds/{1}", Application.StartupPath, RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage)), frmMain.ClientArea);
+                                using (Image channelBG = Image.FromFile(string.Format("{0}/Backgrounds/{1}", Application.StartupPath, RSSMgr.Instance.ActiveChannel.ChannelOptions.BackgroundImage)))
+                                    g.DrawImage(channelBG, frmMain.ClientArea);
                             }
                         }
                         catch (Exception ex)
@@ -462,7 +463,8 @@ namespace G19_RSS_Reader
                                 if (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.Always ||
                                     (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.GlobalDefault && SettingsMgr.Instance.DisplayTitleBG))
                                 {
-                                    g.FillRectangle(new SolidBrush(Color.FromArgb(128, 0, 0, 0)), new Rectangle(0, 0, 320, frmMain.TITLE_AREA.Y));
+                                    using (SolidBrush titleBG = new SolidBrush(Color.FromArgb(128, 0, 0, 0)))
+                                        g.FillRectangle(titleBG, new Rectangle(0, 0, 320, frmMain.TITLE_AREA.Y));
                                 }
 
                                 #region Calculate Title Backcolor
@@ -526,7 +528,8 @@ namespace G19_RSS_Reader
                                 // The dark strip behind the progress text is exactly as wide as
                                 // the measured text and 14 px tall, sitting against the bottom
                                 // edge.
-                                g.FillRectangle(new SolidBrush(Color.FromArgb(128, 0, 0, 0)), new Rectangle(0, frmMain.ClientArea.Height - ItemProgressOffsetY, (int)g.MeasureString(RSSMgr.Instance.ActiveChannel.ItemProgress, ItemProgressFont).Width, ItemProgressOffsetY));
+                                using (SolidBrush progressBG = new SolidBrush(Color.FromArgb(128, 0, 0, 0)))
+                                    g.FillRectangle(progressBG, new Rectangle(0, frmMain.ClientArea.Height - ItemProgressOffsetY, (int)g.MeasureString(RSSMgr.Instance.ActiveChannel.ItemProgress, ItemProgressFont).Width, ItemProgressOffsetY));
                                 g.DrawString(RSSMgr.Instance.ActiveChannel.ItemProgress, ItemProgressFont, Brushes.White, new Point(frmMain.ClientArea.X, frmMain.ClientArea.Height - ItemProgressOffsetY));
                             }
                             catch (Exception ex)
@@ -557,6 +560,7 @@ namespace G19_RSS_Reader
                     // sent to the keyboard.
                     BackgroundImage = LCD;
                     Refresh();
+                    g.Dispose();
                 }
             }
             finally
@@ -655,6 +659,7 @@ namespace G19_RSS_Reader
         {
             frmSettings frm = new frmSettings();
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         void OnExit(object sender, EventArgs args)
