@@ -30,8 +30,7 @@ namespace G19_RSS_Reader
         private BackgroundImg m_ActiveImage;
         public Image ActiveImage
         {
-            // Throws if no image was chosen yet, or if Init found no static background by that
-            // name.
+            // Throws if no image was chosen yet.
             get { return m_ActiveImage.ActualImage; }
         }
 
@@ -93,7 +92,8 @@ namespace G19_RSS_Reader
                 case eBGCycleType.Static:
                     if (SettingsMgr.Instance.StaticBG != String.Empty)
                     {
-                        m_ActiveImage = Backgrounds.Find(bg => bg.FileName == SettingsMgr.Instance.StaticBG);
+                        // A static background whose file is gone gives way to a random one.
+                        m_ActiveImage = Backgrounds.Find(bg => bg.FileName == SettingsMgr.Instance.StaticBG) ?? Backgrounds[Util.RandomNr(0, Backgrounds.Count - 1)];
                     }
                     else
                     {

@@ -44,6 +44,10 @@ namespace G19_RSS_Reader.Tests
             Assert.Equal(Color.Red.ToArgb(), Ui.Frame().GetPixel(300, 200).ToArgb());
             Ui.Press("right");
             Assert.Equal(Color.Red.ToArgb(), Ui.Frame().GetPixel(300, 200).ToArgb());
+
+            SettingsMgr.Instance.StaticBG = "gone.png";
+            Ui.Launch();
+            Assert.NotNull(Active());
         }
 
         [Theory]
