@@ -74,17 +74,23 @@ namespace G19_RSS_Reader
                     LCDMenuMgr.ActiveMenu = new LCDGroupMenu(this);
                     break;
                 case 2: //Items List
-                    LCDMenuMgr.ActiveMenu = new LCDItemMenu(this);
+                    // Without channels there are no items to list, and the menu stays.
+                    if (GroupMgr.Instance.HasChannels)
+                        LCDMenuMgr.ActiveMenu = new LCDItemMenu(this);
                     break;
                 case 3: //Channel List
                     LCDMenuMgr.ActiveMenu = new LCDChannelMenu(this);
                     break;
                 case 4: //Reset Read-Items
-                    RSSMgr.Instance.ActiveChannel.ChannelOptions.ItemsMarkedAsRead.Clear();
-                    RSSMgr.Instance.ActiveChannel.ChannelOptions.SaveToHD();
-                    // Downloads again so the channel's read items show at once; the LCD stays on
-                    // this channel and item.
-                    RSSMgr.Instance.RefreshChannels();
+                    // Without channels there is no channel to reset.
+                    if (GroupMgr.Instance.HasChannels)
+                    {
+                        RSSMgr.Instance.ActiveChannel.ChannelOptions.ItemsMarkedAsRead.Clear();
+                        RSSMgr.Instance.ActiveChannel.ChannelOptions.SaveToHD();
+                        // Downloads again so the channel's read items show at once; the LCD stays
+                        // on this channel and item.
+                        RSSMgr.Instance.RefreshChannels();
+                    }
                     LCDMenuMgr.MenuIsActive = false;
                     break;
                 case 5: //Reset Read-Items for all channels

@@ -55,7 +55,7 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
-        public void Menu_ResetReadItems_ThisChannelThenAllChannels()
+        public void Menu_ResetReadItems_ThisChannelThenAllChannels_WithoutChannelsNothingToResetOrList()
         {
             Ui.Start(("A", 2, null), ("B", 2, null));
             SettingsMgr.Instance.DelayModeIsActive = true;
@@ -79,6 +79,12 @@ namespace G19_RSS_Reader.Tests
 
             Assert.Empty(ReadMarks("A"));
             Assert.Equal(new[] { 2, 2 }, RSSMgr.Instance.Channels.Select(c => c.Items.Count));
+
+            Ui.Start();
+            Ui.Press("menu", "down", "down", "ok");
+            Assert.Equal("Items List", Choices()[LCDMenuMgr.ActiveMenu.SelChoiceIdx]);
+            Ui.Press("down", "down", "ok");
+            Assert.False(LCDMenuMgr.MenuIsActive);
         }
 
         [Fact]
@@ -130,6 +136,13 @@ namespace G19_RSS_Reader.Tests
             var channels = new LCDChannelMenu(LCDMenuMgr.ActiveMenu);
             channels.SelChoiceIdx = 2;
             Assert.Equal(0, channels.SelChoiceIdx);
+
+            var added = Enumerable.Range(1, 7).Select(i => new Group("G" + i) { Categories = { "c" } }).ToList();
+            GroupMgr.Instance.Groups.AddRange(added);
+            var groups = new LCDGroupMenu(LCDMenuMgr.ActiveMenu);
+            GroupMgr.Instance.Groups.RemoveAll(added.Contains);
+            groups.SelChoiceIdx = -1;
+            Assert.Equal(-8 * 15, (int)Ui.Get(groups, "ScrollValueY"));
         }
     }
 }
