@@ -15,7 +15,10 @@ namespace G19_RSS_Reader
         /// entry is checked on first use.
         /// </summary>
         public static SettingsMgr Instance = new SettingsMgr();
-        const string Path = "Settings.xml";
+        /// <summary>
+        /// Beside the exe, like the program's other files, whatever folder it was started from.
+        /// </summary>
+        static string Path { get { return string.Format("{0}/Settings.xml", Application.StartupPath); } }
 
         public SettingsMgr()
         {
@@ -36,7 +39,8 @@ namespace G19_RSS_Reader
             {
                 // Assumes the Run key exists; OpenSubKey returns null otherwise and the next line
                 // throws.
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(StartupKeyFolderPath, true);
+                // The key is closed when this block is left.
+                using RegistryKey rk = Registry.CurrentUser.OpenSubKey(StartupKeyFolderPath, true);
                 if (rk.GetValue(StartupRegKeyValue) == null)
                 {
                     rk.SetValue(StartupRegKeyValue, Application.ExecutablePath.ToString());
@@ -81,7 +85,8 @@ namespace G19_RSS_Reader
                     new XElement("ScrollSpeed", ScrollSpeed),
                     new XElement("StartupDelayInSec", StartupDelayInSec),
                     new XElement("ScrollDelayInMS", ScrollDelayInMS),
-                    new XElement("OnStartupRandomizeChannel", OnStartupRandomizeChannel)
+                    new XElement("OnStartupRandomizeChannel", OnStartupRandomizeChannel),
+                    new XElement("RunAtWindowsStartup", RunAtWindowsStartup)
                     );
 
                 // Any failure is swallowed, so a failed save leaves the previous file unchanged
@@ -102,7 +107,6 @@ namespace G19_RSS_Reader
                 XDocument xDoc = XDocument.Load(Path);
 
                 XElement settings = xDoc.Root.Element("Settings");
-                // RunAtWindowsStartup is neither saved nor loaded, so it always starts as true.
                 IsFirstRun = bool.Parse(settings.Element("IsFirstRun").Value);
 
                 DefaultTitleFont = settings.Element("DefaultTitleFont").ToFont();
@@ -130,6 +134,9 @@ namespace G19_RSS_Reader
                 StartupDelayInSec = int.Parse(settings.Element("StartupDelayInSec").Value);
                 ScrollDelayInMS = int.Parse(settings.Element("ScrollDelayInMS").Value);
                 OnStartupRandomizeChannel = bool.Parse(settings.Element("OnStartupRandomizeChannel").Value);
+                // Read last and into the field: a file from before it was saved keeps every other
+                // value, and loading writes nothing to the registry.
+                m_RunAtWindowsStartup = bool.Parse(settings.Element("RunAtWindowsStartup").Value);
             }
             catch
             {
@@ -287,7 +294,8 @@ namespace G19_RSS_Reader
                 // Changing the value writes the registry at once, as well as updating the field.
                 m_RunAtWindowsStartup = value;
 
-                RegistryKey rk = Registry.CurrentUser.OpenSubKey(StartupKeyFolderPath, true);
+                // The key is closed when the setter returns.
+                using RegistryKey rk = Registry.CurrentUser.OpenSubKey(StartupKeyFolderPath, true);
 
                 if (value == true)
                 {

@@ -15,7 +15,10 @@ namespace G19_RSS_Reader
         /// A dashed line with two blank lines on each side, placed between log entries.
         /// </summary>
         private static readonly string LogSeperator = string.Format("{0}{0}-----------------------------------------------------------------{0}{0}", Environment.NewLine);
-        public const string ErrorLogFileName = "ErrorLog.txt";
+        /// <summary>
+        /// Beside the exe, like the settings, whatever folder the program was started from.
+        /// </summary>
+        public static readonly string ErrorLogFileName = string.Format("{0}/ErrorLog.txt", Application.StartupPath);
 
         #region Public
         private static Random rand = new Random();

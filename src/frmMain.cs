@@ -642,9 +642,9 @@ namespace G19_RSS_Reader
 
         void OnShowErrorLog(object sender, EventArgs args)
         {
-            if (File.Exists("ErrorLog.txt"))
+            if (File.Exists(Util.ErrorLogFileName))
             {
-                Process.Start("ErrorLog.txt");
+                Process.Start(Util.ErrorLogFileName);
                 // Opening the log resets the tray icon, which SetErrorIcon switches when errors
                 // occur.
                 frmMain.SetRegularIcon();

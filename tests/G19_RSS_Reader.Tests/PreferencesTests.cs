@@ -80,8 +80,12 @@ namespace G19_RSS_Reader.Tests
 
             SettingsMgr.Instance.RunAtWindowsStartup = false;
             Assert.Null(run());
+            Click("btnSaveClose_Click");
+            Assert.False(new SettingsMgr().RunAtWindowsStartup);
+            Assert.Null(run());
             SettingsMgr.Instance.RunAtWindowsStartup = true;
             Assert.Equal(Application.ExecutablePath, run());
+            SettingsMgr.Instance.Save();
         }
 
         [Fact]

@@ -8,7 +8,8 @@ namespace G19_RSS_Reader.Tests
 {
     /// <summary>
     /// The program as its own process, driven with xdotool as a user would: a second start (job 15)
-    /// and Exit from the LCD menu (jobs 7, 14). Mono names every other Mono process "mono-sgen", so
+    /// and Exit from the LCD menu (jobs 7, 14), each started from a folder other than the exe's,
+    /// where the settings stay. Mono names every other Mono process "mono-sgen", so
     /// the copies run on a Mono binary named after the program, as its image is named on Windows.
     /// </summary>
     public class ProcessTests
@@ -37,7 +38,7 @@ namespace G19_RSS_Reader.Tests
             string folder = Path.Combine(Ui.Dir, "instance");
             Directory.CreateDirectory(folder);
             Ui.Run(() => { SettingsMgr.Instance.StartupDelayInSec = 0; SettingsMgr.Instance.Save(); });
-            File.Copy(Path.Combine(Ui.Dir, "Settings.xml"), Path.Combine(folder, "Settings.xml"), true);
+            File.Delete(Path.Combine(folder, "Settings.xml"));
             if (!File.Exists(Path.Combine(folder, "G19_RSS_Reader"))) File.Copy("/usr/bin/mono-sgen", Path.Combine(folder, "G19_RSS_Reader"));
             return folder;
         }
@@ -50,7 +51,7 @@ namespace G19_RSS_Reader.Tests
             try
             {
                 WaitForWindow("^Hardware not found.$");
-                File.Delete(Path.Combine(folder, "Settings.xml"));
+                File.Delete(Path.Combine(Ui.Dir, "Settings.xml"));
                 File.Delete(Path.Combine(Ui.Dir, "Data/DelayedItems.xml"));
                 Click("^OK$");
                 Click("^MENU$");
@@ -59,7 +60,8 @@ namespace G19_RSS_Reader.Tests
 
                 Assert.True(program.WaitForExit(20000));
                 Assert.DoesNotContain("Exception", program.StandardOutput.ReadToEnd());
-                Assert.True(File.Exists(Path.Combine(folder, "Settings.xml")));
+                Assert.True(File.Exists(Path.Combine(Ui.Dir, "Settings.xml")));
+                Assert.False(File.Exists(Path.Combine(folder, "Settings.xml")));
                 Assert.True(File.Exists(Path.Combine(Ui.Dir, "Data/DelayedItems.xml")));
             }
             finally
