@@ -277,7 +277,7 @@ namespace G19_RSS_Reader
 
         public static RSSChannel Download(string url)
         {
-            var rssReader = new XmlTextReader(url);
+            using var rssReader = new XmlTextReader(url);
             // A null resolver stops the reader from fetching external DTDs or entities named in
             // the feed.
             rssReader.XmlResolver = null;
@@ -297,6 +297,9 @@ namespace G19_RSS_Reader
                 rssReader.XmlResolver = null;
                 var xdocReader = XDocument.Load(rssReader);
                 channel = new RSSChannel(xdocReader);
+                // A document without an RSS channel leaves Items null (the error is logged), so it
+                // counts as not valid.
+                if (channel.Items == null) throw new XmlException("The document holds no RSS channel.");
                 // Options must be attached before the filter below, which reads them.
                 channel.ChannelOptions = storedChannel;
             }

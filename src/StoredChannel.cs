@@ -134,9 +134,10 @@ namespace G19_RSS_Reader
             {
                 m_CustomLogoFileName = value;
 
-                // Setting the name also loads the image from ChannelLogos; a missing or unreadable
-                // file leaves CustomLogo null instead of throwing, so a bad name in a stored file
-                // does not stop loading.
+                // Setting the name also loads the image from ChannelLogos, in place of the previous
+                // one, which is released; a missing or unreadable file leaves CustomLogo null
+                // instead of throwing, so a bad name in a stored file does not stop loading.
+                if (CustomLogo != null) CustomLogo.Dispose();
                 try
                 {
                     CustomLogo = Image.FromFile(String.Format("{0}/ChannelLogos/{1}", Application.StartupPath, value));
@@ -190,7 +191,7 @@ namespace G19_RSS_Reader
         [Category("Title Appearance")]
         [DisplayName("Enable Title Background")]
         [Description("Determines if the title has a background.")]
-        [TypeConverter(typeof(BooleanConverter))]
+        [TypeConverter(typeof(EnumConverter))]
         public eOverride DisplayTitleBG { get; set; }
 
         [Browsable(false)]

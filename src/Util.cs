@@ -96,9 +96,13 @@ namespace G19_RSS_Reader
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "GET";
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Bitmap ret = new Bitmap(response.GetResponseStream());
-                response.Close();
+                // The response is closed when this block is left, also when the data is no image.
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                // A bitmap reads its stream for as long as it lives, so it gets a copy that stays
+                // open rather than the response's own stream.
+                MemoryStream imageData = new MemoryStream();
+                response.GetResponseStream().CopyTo(imageData);
+                Bitmap ret = new Bitmap(imageData);
                 
                 return ret;
             }

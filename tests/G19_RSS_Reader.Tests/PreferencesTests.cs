@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -99,6 +100,7 @@ namespace G19_RSS_Reader.Tests
             var grid = Control<PropertyGrid>("pgEditRssFeed");
             Ui.Click(grid, new Rectangle(40, 60, 1, 1));
 
+            Assert.Equal(eOverride.Never, TypeDescriptor.GetProperties(grid.SelectedObject)["DisplayTitleBG"].Converter.ConvertFrom("Never"));
             ((StoredChannel)grid.SelectedObject).DisplayName = "Renamed";
             Ui.Call(form, "pgEditRssFeed_PropertyValueChanged", form, null);
             Assert.Equal("Renamed", Stored("A").Element("DisplayName").Value);

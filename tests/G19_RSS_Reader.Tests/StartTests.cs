@@ -103,16 +103,19 @@ namespace G19_RSS_Reader.Tests
         }
 
         [Fact]
-        public void Start_WithAFeedFileGone_SaysSoOnceAndShowsTheOtherChannel()
+        public void Start_WithAFeedFileGoneOrWithoutChannel_SaysSoOnceEachAndShowsTheOtherChannel()
         {
             Ui.Start();
             Ui.Channel("Gone", Path.Combine(Ui.Dir, "no-such-feed.rss"));
+            string noChannel = Path.Combine(Ui.Dir, "feed-NoChannel.rss");
+            File.WriteAllText(noChannel, "<rss version=\"2.0\" />");
+            Ui.Channel("NoChannel", noChannel);
             Ui.Channel("A", Ui.Feed("A", 1));
             Ui.Captions.Clear();
 
             Ui.Launch();
 
-            Assert.Single(Ui.Captions, "Error attempting to download RSS channel");
+            Assert.Equal(2, Ui.Captions.Count(c => c == "Error attempting to download RSS channel"));
             Assert.Equal("A item 1", RSSMgr.Instance.ActiveChannel.ActiveItem.Title);
         }
 
