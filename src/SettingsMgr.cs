@@ -16,7 +16,8 @@ namespace G19_RSS_Reader
         /// </summary>
         public static SettingsMgr Instance = new SettingsMgr();
         /// <summary>
-        /// Beside the exe, like the program's other files, whatever folder it was started from.
+        /// Beside the exe, like the program's other files, whatever folder it was started from. A
+        /// property, as Instance above is built before a static field below it is set.
         /// </summary>
         static string Path { get { return string.Format("{0}/Settings.xml", Application.StartupPath); } }
 
