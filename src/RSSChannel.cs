@@ -281,8 +281,7 @@ namespace G19_RSS_Reader
             // A null resolver stops the reader from fetching external DTDs or entities named in
             // the feed.
             rssReader.XmlResolver = null;
-            var xdocReader = XDocument.Load(rssReader);
-            return new RSSChannel(xdocReader);
+            return new RSSChannel(XDocument.Load(rssReader));
         }
 
         public static RSSChannel Download(StoredChannel storedChannel)
@@ -295,8 +294,7 @@ namespace G19_RSS_Reader
                 // it lets go of its http connection or file.
                 using var rssReader = new XmlTextReader(storedChannel.ChannelUrl);
                 rssReader.XmlResolver = null;
-                var xdocReader = XDocument.Load(rssReader);
-                channel = new RSSChannel(xdocReader);
+                channel = new RSSChannel(XDocument.Load(rssReader));
                 // A document without an RSS channel leaves Items null (the error is logged), so it
                 // counts as not valid.
                 if (channel.Items == null) throw new XmlException("The document holds no RSS channel.");

@@ -44,7 +44,7 @@ namespace G19_RSS_Reader
                 using RegistryKey rk = Registry.CurrentUser.OpenSubKey(StartupKeyFolderPath, true);
                 if (rk.GetValue(StartupRegKeyValue) == null)
                 {
-                    rk.SetValue(StartupRegKeyValue, Application.ExecutablePath.ToString());
+                    rk.SetValue(StartupRegKeyValue, Application.ExecutablePath);
                 }
             }
 
@@ -300,7 +300,7 @@ namespace G19_RSS_Reader
 
                 if (value == true)
                 {
-                    rk.SetValue(StartupRegKeyValue, Application.ExecutablePath.ToString());
+                    rk.SetValue(StartupRegKeyValue, Application.ExecutablePath);
                 }
                 else
                 {

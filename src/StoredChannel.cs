@@ -10,7 +10,6 @@ namespace G19_RSS_Reader
 
     using G19_RSS_Reader.Properties;
     using System.ComponentModel;
-    using System.Collections;
 
     /// <summary>
     /// Settings of one subscribed feed, persisted as one XML file under Channels. Property
@@ -520,7 +519,7 @@ namespace G19_RSS_Reader
         {
             public override TypeConverter.StandardValuesCollection GetStandardValues (ITypeDescriptorContext context)
             {
-                return new TypeConverter.StandardValuesCollection(BGMgr.Instance.AllBackgroundFiles as ICollection);
+                return new TypeConverter.StandardValuesCollection(BGMgr.Instance.AllBackgroundFiles);
             }
         }
 

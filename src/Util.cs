@@ -102,9 +102,7 @@ namespace G19_RSS_Reader
                 // open rather than the response's own stream.
                 MemoryStream imageData = new MemoryStream();
                 response.GetResponseStream().CopyTo(imageData);
-                Bitmap ret = new Bitmap(imageData);
-                
-                return ret;
+                return new Bitmap(imageData);
             }
             catch (Exception ex)
             {

@@ -396,8 +396,8 @@ namespace G19_RSS_Reader
             // The logo is scaled by the larger of the two ratios, so it fits inside the 60x36
             // corner and keeps its aspect ratio. Example: a 120x36 image gives scales of 2 and 1,
             // so it is drawn at 60x18.
-            float imgScaleX = (float)image.Width / (float)CHANNEL_IMG_WIDTH;
-            float imgScaleY = (float)image.Height / (float)frmMain.TITLE_AREA.Y;
+            float imgScaleX = (float)image.Width / CHANNEL_IMG_WIDTH;
+            float imgScaleY = (float)image.Height / frmMain.TITLE_AREA.Y;
             float imgScale = Math.Max(imgScaleX, imgScaleY);
 
             g.DrawImage(image, new Rectangle(0, 0, (int)(image.Width / imgScale), (int)(image.Height / imgScale)));
