@@ -31,7 +31,7 @@ namespace G19_RSS_Reader
         /// True while the text's bottom edge still lies below the visible area, whose height is 240
         /// minus the content top minus 16.
         /// </summary>
-        private bool CanScrollDown { get { return (AABB.Height + ScrollValue) > (240 - frmMain.ContentOffset.Y - 16); } }
+        private bool CanScrollDown { get { return (AABB.Height + ScrollValue) > (frmMain.ClientArea.Height - frmMain.ContentOffset.Y - 16); } }
         /// <summary>
         /// ScrollValue is zero or negative; zero means the top of the text is showing.
         /// </summary>
@@ -145,7 +145,7 @@ namespace G19_RSS_Reader
 
             // Draws at most the visible height; 14 is the space below the content. For example
             // with ContentOffset.Y = 40 at most 186 rows are shown.
-            int renderHeight = Math.Min(AABB.Height, 240 - frmMain.ContentOffset.Y - 14);
+            int renderHeight = Math.Min(AABB.Height, frmMain.ClientArea.Height - frmMain.ContentOffset.Y - 14);
 
             //Render Content to main GFX Graphics
             g.DrawImage(tempImage,

@@ -90,7 +90,7 @@ namespace G19_RSS_Reader
             g.DrawString(Header,
                          HeaderFont,
                          Brushes.White,
-                         new Point(160 - (int)g.MeasureString(Header, LCDBaseMenu.ChoiceFont).Width / 2, ChoiceOffsetTop-ChoiceSpacingY-5));
+                         new Point(frmMain.ClientArea.Width / 2 - (int)g.MeasureString(Header, LCDBaseMenu.ChoiceFont).Width / 2, ChoiceOffsetTop-ChoiceSpacingY-5));
 
             SizeF selStrSize = g.MeasureString(Choices[SelChoiceIdx], ChoiceFont);
 

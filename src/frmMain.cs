@@ -25,7 +25,7 @@ namespace G19_RSS_Reader
         /// X is the logo column's right edge, which also serves as the title text width (320 - 60 =
         /// 260). Y is the height of the title band.
         /// </summary>
-        public static readonly Point TITLE_AREA = new Point(320 - CHANNEL_IMG_WIDTH, 36);
+        public static readonly Point TITLE_AREA = new Point(ClientArea.Width - CHANNEL_IMG_WIDTH, 36);
         /// <summary>
         /// Description text starts 8 px from the left and 6 px below the title band.
         /// </summary>
@@ -327,7 +327,7 @@ namespace G19_RSS_Reader
                     }
                     else
                     {
-                        LCD = new Bitmap(320, 240);
+                        LCD = new Bitmap(ClientArea.Width, ClientArea.Height);
                         RenderLoadScreen();
                         DMcLgLCD.LcdSetAsLCDForegroundApp(device, 1);
                     }
@@ -348,7 +348,7 @@ namespace G19_RSS_Reader
             else //Start in debug mode
             {
                 IsDebugMode = true;
-                LCD = new Bitmap(320, 240);
+                LCD = new Bitmap(ClientArea.Width, ClientArea.Height);
                 InitializeLCDShot();
 
                 CreateTray();
@@ -464,7 +464,7 @@ namespace G19_RSS_Reader
                                     (RSSMgr.Instance.ActiveChannel.ChannelOptions.DisplayTitleBG == eOverride.GlobalDefault && SettingsMgr.Instance.DisplayTitleBG))
                                 {
                                     using (SolidBrush titleBG = new SolidBrush(Color.FromArgb(128, 0, 0, 0)))
-                                        g.FillRectangle(titleBG, new Rectangle(0, 0, 320, frmMain.TITLE_AREA.Y));
+                                        g.FillRectangle(titleBG, new Rectangle(0, 0, frmMain.ClientArea.Width, frmMain.TITLE_AREA.Y));
                                 }
 
                                 #region Calculate Title Backcolor
