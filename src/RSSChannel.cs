@@ -74,7 +74,7 @@ namespace G19_RSS_Reader
 
         /// <summary>
         /// Any exception while reading elements is logged and swallowed, so a partly filled channel
-        /// can still be returned, with Items possibly null if the failure came before line 124.
+        /// can still be returned, with Items possibly null if the failure came before it was created.
         /// </summary>
         private RSSChannel(XDocument rss_xml)
         {

@@ -19,7 +19,7 @@ namespace G19_RSS_Reader
         /// type fails to load.
         /// </summary>
         private static readonly Image ContentBGImage = Image.FromFile(Application.StartupPath + "/Images/textBG.png");
-        private static readonly Image NoChannelIMg = Image.FromFile(Application.StartupPath + "/Images/noChannels.png");
+        private static readonly Image NoChannelImg = Image.FromFile(Application.StartupPath + "/Images/noChannels.png");
         public static readonly Rectangle ClientArea = new Rectangle(0, 0, 320, 240);
         /// <summary>
         /// X is the logo column's right edge, which also serves as the title text width (320 - 60 =
@@ -541,7 +541,7 @@ namespace G19_RSS_Reader
                     }
                     else
                     {
-                        g.DrawImage(NoChannelIMg, frmMain.ClientArea);
+                        g.DrawImage(NoChannelImg, frmMain.ClientArea);
                     }
                     #endregion
                 }
