@@ -108,8 +108,8 @@ namespace G19_RSS_Reader
 			this.tabControl1.SelectedIndex = 0;
 			this.tabControl1.Size = new System.Drawing.Size(972, 439);
 			this.tabControl1.TabIndex = 4;
-			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tpRSSFeeds_Enter);
-			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tpGroups_Enter);
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.PopulateRSSFeedsListbox);
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.PopulateGroupListboxes);
 			// 
 			// tpGeneral
 			// 

@@ -33,7 +33,7 @@ namespace G19_RSS_Reader
 		/// tab appear here. (Not on the page's Enter: Mono raises it on every focus move inside the
 		/// page, which would drop the selection.)
 		/// </summary>
-		private void tpRSSFeeds_Enter(object sender, EventArgs e)
+		private void PopulateRSSFeedsListbox(object sender, EventArgs e)
 		{
 			lstAllRSSFeeds.Items.Clear();
 
@@ -135,7 +135,7 @@ namespace G19_RSS_Reader
 			}
 		}
 
-		private void tpGroups_Enter(object sender, EventArgs e)
+		private void PopulateGroupListboxes(object sender, EventArgs e)
 		{
 			lstGroups.Items.Clear();
 
