@@ -74,7 +74,8 @@ namespace G19_RSS_Reader
 
         /// <summary>
         /// Any exception while reading elements is logged and swallowed, so a partly filled channel
-        /// can still be returned, with Items possibly null if the failure came before it was created.
+        /// can still be returned, with Items possibly null if the failure came before it was
+        /// created.
         /// </summary>
         private RSSChannel(XDocument rss_xml)
         {
